@@ -1,0 +1,19 @@
+namespace VelbeTix
+{
+    /// <summary>
+    /// Tipologia diquesta di supporto
+    /// </summary>
+    public enum SubmitRequestType
+    {
+        /// <summary>
+        /// First member, so it is the default value (zero).
+        /// </summary>
+        NotSpecified,
+        Bug,
+        NewRequest,
+        Advice,
+        Congraturation,
+        Other
+
+    }
+}
