@@ -11,6 +11,7 @@ using System.IO;
 using System.Drawing;
 using System.ComponentModel;
 using System.Threading;
+using QuaviRel.RuleClasses;
 
 namespace QuaviRel.SharedClasses
 {
@@ -226,6 +227,62 @@ namespace QuaviRel.SharedClasses
 
             ResizeColumnsListView(listview);
 
+        }
+        /// <summary>
+        /// Applies the rules of rulelistview, in list order, to every file of filelistview and
+        /// renames the files on disk; a file that cannot be moved is left as it is.
+        /// </summary>
+        /// <returns>The files that could not be renamed, one a line; empty when all were.</returns>
+        public static string RenameFiles(ListView filelistview, ListView rulelistview)
+        {
+            string failed = "";
+            for (int i = 0; i < filelistview.Items.Count; i++)
+            {
+                ListViewItem item = filelistview.Items[i];
+                string oldFile = (string)item.Tag;
+                string newFile = oldFile;
+                foreach (ListViewItemRule ruleItem in rulelistview.Items)
+                {
+                    object rule = ruleItem.AssociatedRule;
+                    if (rule is InsertClass)
+                    {
+                        newFile = RuleParser.ParseInsertRule((InsertClass)rule, newFile, oldFile);
+                    }
+                    else if (rule is ReplaceClass)
+                    {
+                        newFile = RuleParser.ParseReplaceRule((ReplaceClass)rule, newFile, oldFile);
+                    }
+                    else if (rule is ChangeCaseClass)
+                    {
+                        newFile = RuleParser.ParseChangeCaseRule((ChangeCaseClass)rule, newFile);
+                    }
+                    else if (rule is ExtensionClass)
+                    {
+                        newFile = RuleParser.ParseExtensionRule((ExtensionClass)rule, newFile);
+                    }
+                    else if (rule is IncrementalClass)
+                    {
+                        newFile = RuleParser.ParseIncrementalRule((IncrementalClass)rule, newFile, i + 1);
+                    }
+                }
+                if (newFile != oldFile)
+                {
+                    try
+                    {
+                        File.Move(oldFile, newFile);
+                    }
+                    catch (Exception)
+                    {
+                        failed += oldFile + "\n";
+                        continue;
+                    }
+                    item.Tag = newFile;
+                    item.Text = Path.GetFileName(newFile);
+                    FileInList.Remove(oldFile);
+                    FileInList.Add(newFile);
+                }
+            }
+            return failed;
         }
         public static string CalculateDimensions(long size)
         {
@@ -457,9 +514,8 @@ namespace QuaviRel.SharedClasses
             string textEmbedded = "";
             foreach (string s in text.Split(new string[] { "|" }, StringSplitOptions.RemoveEmptyEntries))
             {
-                // Deduplication is a substring test on the joined text, so a part contained in an
-                // earlier one (for example "ab" after "abc") is also dropped.
-                if (!textEmbedded.Contains(s))
+                // Whole parts are compared, so "ab" after "abc" is kept.
+                if (!("|" + textEmbedded).Contains("|" + s + "|"))
                 {
                     textEmbedded += s + "|";
                 }
@@ -910,9 +966,10 @@ namespace QuaviRel.SharedClasses
         internal static string GetDirectoryName(string FilePath)
         {
             string[] folders = FilePath.Split(new string[] { Path.DirectorySeparatorChar.ToString() }, StringSplitOptions.RemoveEmptyEntries);
-            string directory = "";
+            // Leading separators (the root "/" or a UNC "\\") are kept.
+            string directory = FilePath.Substring(0, FilePath.Length - FilePath.TrimStart(Path.DirectorySeparatorChar).Length);
             // The last part is the file name and is excluded; empty parts are removed, so a
-            // leading or doubled separator is lost.
+            // doubled separator inside the path is lost.
             for (int i = 0; i < folders.Length - 1; i++)
             {
                 directory += folders[i] + Path.DirectorySeparatorChar;
@@ -926,9 +983,12 @@ namespace QuaviRel.SharedClasses
         }
         internal static string GetExtension(string name)
         {
+            if (!name.Contains("."))
+            {
+                return "";
+            }
             string[] Split = name.Split(new string[] { "." }, StringSplitOptions.RemoveEmptyEntries);
-            // Example: "song.mp3" gives ".mp3"; a name with no dot returns the whole name with a
-            // dot in front.
+            // Example: "song.mp3" gives ".mp3"; a name with no dot has no extension.
             return "." + Split[Split.Length - 1];
         }
         #endregion

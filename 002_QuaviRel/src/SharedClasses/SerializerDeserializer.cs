@@ -119,6 +119,7 @@ namespace QuaviRel.SharedClasses
 			
 			filelistview.Items.Clear();
 			rulelistview.Items.Clear();
+			RenamerUtilities.ClearList();
 
 			if (OFDialog.ShowDialog() == DialogResult.OK) {
 				Object[] DeserializedItems;
