@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
+using QuaviRel.RuleClasses;
 using QuaviRel.SharedClasses;
 
 namespace QuaviRel.Forms
@@ -20,6 +21,8 @@ namespace QuaviRel.Forms
 			Text = "QuaviRel";
 			ClientSize = new Size(860, 640);
 			files.SmallImageList = new ImageList();
+			rules.DoubleClick += (s, e) => EditRule();
+
 			SplitContainer split = new SplitContainer { Dock = DockStyle.Fill, Orientation = Orientation.Horizontal };
 			AddWithButtons(split.Panel1, files,
 				NewButton("Clear", (s, e) =>
@@ -62,8 +65,16 @@ namespace QuaviRel.Forms
 			fileMenu.DropDownItems.Add(new ToolStripSeparator());
 			fileMenu.DropDownItems.Add("Exit", null, (s, e) => Close());
 
+			ToolStripMenuItem rulesMenu = new ToolStripMenuItem("&Rules");
+			AddRuleMenu(rulesMenu, "Insert...", typeof(InsertClass));
+			AddRuleMenu(rulesMenu, "Replace...", typeof(ReplaceClass));
+			AddRuleMenu(rulesMenu, "Change case...", typeof(ChangeCaseClass));
+			AddRuleMenu(rulesMenu, "Extension...", typeof(ExtensionClass));
+			AddRuleMenu(rulesMenu, "Incremental...", typeof(IncrementalClass));
+
 			MenuStrip menu = new MenuStrip();
 			menu.Items.Add(fileMenu);
+			menu.Items.Add(rulesMenu);
 			StatusStrip statusStrip = new StatusStrip();
 			statusStrip.Items.Add(status);
 			Controls.Add(split);
@@ -114,6 +125,55 @@ namespace QuaviRel.Forms
 			buttons.Controls.AddRange(more);
 			panel.Controls.Add(listView);
 			panel.Controls.Add(buttons);
+		}
+
+		static RuleForm NewRuleForm(Type type, object rule)
+		{
+			RenamerUtilities.DialogShowType showType = rule == null ? RenamerUtilities.DialogShowType.New : RenamerUtilities.DialogShowType.Edit;
+			if (type == typeof(InsertClass))
+			{
+				return new InsertRuleForm(showType, rule);
+			}
+			if (type == typeof(ReplaceClass))
+			{
+				return new ReplaceRuleForm(showType, rule);
+			}
+			if (type == typeof(ChangeCaseClass))
+			{
+				return new ChangeCaseRuleForm(showType, rule);
+			}
+			if (type == typeof(ExtensionClass))
+			{
+				return new ExtensionRuleForm(showType, rule);
+			}
+			return new IncrementalRuleForm(showType, rule);
+		}
+
+		void AddRuleMenu(ToolStripMenuItem menu, string text, Type type)
+		{
+			menu.DropDownItems.Add(text, null, (s, e) =>
+			{
+				RuleForm form = NewRuleForm(type, null);
+				if (form.ShowDialog(this) == DialogResult.OK)
+				{
+					RuleListViewManager.AddRuleToListView(form.Rule, rules);
+				}
+			});
+		}
+
+		void EditRule()
+		{
+			if (rules.SelectedItems.Count == 0)
+			{
+				return;
+			}
+			ListViewItemRule item = (ListViewItemRule)rules.SelectedItems[0];
+			RuleForm form = NewRuleForm(item.AssociatedRule.GetType(), item.AssociatedRule);
+			if (form.ShowDialog(this) == DialogResult.OK)
+			{
+				item.AssociatedRule = form.Rule;
+				RenamerUtilities.ResizeColumnsListView(rules);
+			}
 		}
 
 		void Work(string text, Action action)

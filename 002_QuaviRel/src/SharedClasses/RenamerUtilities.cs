@@ -1123,6 +1123,11 @@ namespace QuaviRel.SharedClasses
                     ForbiddenCharsWithoutSplitter.Add(c);
                 }
             }
+            // Path.GetInvalidFileNameChars has no '|' on Linux; the splitter is refused all the same.
+            if (!ForbiddenCharsWithSplitter.Contains('|'))
+            {
+                ForbiddenCharsWithSplitter.Add('|');
+            }
         }
 
         internal static void ClearList()
