@@ -33,7 +33,12 @@ namespace LevDan.Exif
 			get
 			{
 				ExifDirectoryBase directory = directories.FirstOrDefault(d => d.ContainsTag(id));
-				return new ExifTag(directory == null ? "" : directory.GetString(id));
+				if (directory == null)
+				{
+					return new ExifTag("");
+				}
+				object value = directory.GetObject(id);
+				return new ExifTag(value is Rational ? ((Rational)value).Numerator + "/" + ((Rational)value).Denominator : directory.GetString(id));
 			}
 		}
 	}

@@ -5,9 +5,14 @@ namespace Id3Lib
 	{
 		readonly string text;
 
-		public FrameBase(TagLib.Id3v2.Frame frame)
+		public FrameBase(TagLib.Id3v2.Frame frame, byte version)
 		{
 			Tag = frame.FrameId.ToString();
+			// TagLibSharp reads the TYER frame of an ID3v2.3 tag as TDRC; the file's own id is kept.
+			if (version < 4 && Tag == "TDRC")
+			{
+				Tag = "TYER";
+			}
 			text = frame.ToString();
 		}
 

@@ -10,7 +10,7 @@ namespace Id3Lib
 			using (TagLib.File file = TagLib.File.Create(path, TagLib.ReadStyle.None))
 			{
 				TagLib.Id3v2.Tag tag = (TagLib.Id3v2.Tag)file.GetTag(TagLib.TagTypes.Id3v2);
-				return new FrameModel(tag == null ? new FrameBase[0] : tag.GetFrames().Select(f => new FrameBase(f)).ToArray());
+				return new FrameModel(tag == null ? new FrameBase[0] : tag.GetFrames().Select(f => new FrameBase(f, tag.Version)).ToArray());
 			}
 		}
 	}
