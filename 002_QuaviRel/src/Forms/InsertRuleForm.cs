@@ -22,14 +22,14 @@ namespace QuaviRel.Forms
 			readText = NewTextBox(string.Join("|", insert.ReadTextParameters), true);
 			Button split = NewSplitButton(readText);
 			ignoreExtension = NewCheckBox("Ignore extension", insert.IgnoreExtension);
-			where.SelectedIndexChanged += (s, e) =>
+			EventHandler enable = (s, e) =>
 			{
 				InsertClass.WhereToInsert selected = (InsertClass.WhereToInsert)where.SelectedIndex;
 				RenamerUtilities.EnableOrDisableControls(new Control[] { position }, selected == InsertClass.WhereToInsert.SpecificPosition);
 				RenamerUtilities.EnableOrDisableControls(new Control[] { readText, split }, selected == InsertClass.WhereToInsert.BeforeText || selected == InsertClass.WhereToInsert.AfterText);
 			};
-			where.SelectedIndex = -1;
-			where.SelectedIndex = (int)insert.WhereToInsertText;
+			where.SelectedIndexChanged += enable;
+			enable(null, null);
 			AddRow("Text to insert:", text, NewTagsButton(text));
 			AddRow("Where:", where);
 			AddRow("Position:", position);

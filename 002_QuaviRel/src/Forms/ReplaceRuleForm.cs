@@ -23,9 +23,9 @@ namespace QuaviRel.Forms
 			count = new NumericUpDown { Minimum = 1, Maximum = 1000, Value = Math.Max(replace.TotalCountForRandom, 1), Width = 80 };
 			caseSensitive = NewCheckBox("Case sensitive", replace.CaseSensitive);
 			ignoreExtension = NewCheckBox("Ignore extension", replace.IgnoreExtension);
-			how.SelectedIndexChanged += (s, e) => RenamerUtilities.EnableOrDisableControls(new Control[] { count }, how.SelectedIndex == (int)ReplaceClass.HowToReplace.RandomOccourrence);
-			how.SelectedIndex = -1;
-			how.SelectedIndex = (int)replace.HowToReplaceFields;
+			EventHandler enable = (s, e) => RenamerUtilities.EnableOrDisableControls(new Control[] { count }, how.SelectedIndex == (int)ReplaceClass.HowToReplace.RandomOccourrence);
+			how.SelectedIndexChanged += enable;
+			enable(null, null);
 			AddRow("Replace:", what, NewSplitButton(what));
 			AddRow("With:", with, NewTagsButton(with));
 			AddRow("How:", how);
