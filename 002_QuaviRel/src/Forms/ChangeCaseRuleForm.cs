@@ -10,7 +10,7 @@ namespace QuaviRel.Forms
 		readonly ComboBox caseType;
 		readonly CheckBox ignoreExtension;
 
-		public ChangeCaseRuleForm(RenamerUtilities.DialogShowType showType, object rule) : base("Change case", showType, rule)
+		public ChangeCaseRuleForm(RenamerUtilities.DialogShowType showType, object rule) : base("Change case", showType)
 		{
 			ChangeCaseClass changeCase = rule as ChangeCaseClass ?? new ChangeCaseClass();
 			caseType = NewComboBox(typeof(ChangeCaseClass.CaseType), changeCase.CaseTypeChange);

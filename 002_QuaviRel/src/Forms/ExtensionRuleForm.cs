@@ -10,7 +10,7 @@ namespace QuaviRel.Forms
 		readonly TextBox newExtension;
 		readonly CheckBox appendToEnd;
 
-		public ExtensionRuleForm(RenamerUtilities.DialogShowType showType, object rule) : base("Extension", showType, rule)
+		public ExtensionRuleForm(RenamerUtilities.DialogShowType showType, object rule) : base("Extension", showType)
 		{
 			ExtensionClass extension = rule as ExtensionClass ?? new ExtensionClass();
 			newExtension = NewTextBox(extension.NewExtension, false);

@@ -10,7 +10,7 @@ namespace QuaviRel.Forms
 		readonly ComboBox where;
 		readonly CheckBox ignoreExtension;
 
-		public IncrementalRuleForm(RenamerUtilities.DialogShowType showType, object rule) : base("Incremental", showType, rule)
+		public IncrementalRuleForm(RenamerUtilities.DialogShowType showType, object rule) : base("Incremental", showType)
 		{
 			IncrementalClass incremental = rule as IncrementalClass ?? new IncrementalClass();
 			where = NewComboBox(typeof(IncrementalClass.InsertIncrementalNumber), incremental.PositionOfIncrementalNumber);

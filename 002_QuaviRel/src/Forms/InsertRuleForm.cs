@@ -13,7 +13,7 @@ namespace QuaviRel.Forms
 		readonly TextBox readText;
 		readonly CheckBox ignoreExtension;
 
-		public InsertRuleForm(RenamerUtilities.DialogShowType showType, object rule) : base("Insert", showType, rule)
+		public InsertRuleForm(RenamerUtilities.DialogShowType showType, object rule) : base("Insert", showType)
 		{
 			InsertClass insert = rule as InsertClass ?? new InsertClass();
 			text = NewTextBox(insert.Parameter, false);

@@ -14,7 +14,7 @@ namespace QuaviRel.Forms
 		readonly CheckBox caseSensitive;
 		readonly CheckBox ignoreExtension;
 
-		public ReplaceRuleForm(RenamerUtilities.DialogShowType showType, object rule) : base("Replace", showType, rule)
+		public ReplaceRuleForm(RenamerUtilities.DialogShowType showType, object rule) : base("Replace", showType)
 		{
 			ReplaceClass replace = rule as ReplaceClass ?? new ReplaceClass();
 			what = NewTextBox(string.Join("|", replace.WhatToReplace), true);

@@ -6,8 +6,8 @@ using QuaviRel.SharedClasses;
 namespace QuaviRel.Forms
 {
 	/// <summary>
-	/// The dialog of one rule kind: New starts from a blank rule, Edit from the rule given. On OK,
-	/// Rule holds the rule built from the fields.
+	/// The dialog of one rule kind: New starts from a blank rule, Edit from the rule given to the
+	/// dialog. On OK, Rule holds the rule built from the fields.
 	/// </summary>
 	public abstract class RuleForm : DialogForm
 	{
@@ -15,9 +15,8 @@ namespace QuaviRel.Forms
 		// Each checked text box, and whether '|' is allowed in it as a separator.
 		readonly Dictionary<TextBox, bool> textBoxes = new Dictionary<TextBox, bool>();
 
-		protected RuleForm(string name, RenamerUtilities.DialogShowType showType, object rule) : base((showType == RenamerUtilities.DialogShowType.New ? "New " : "Edit ") + name + " rule")
+		protected RuleForm(string name, RenamerUtilities.DialogShowType showType) : base((showType == RenamerUtilities.DialogShowType.New ? "New " : "Edit ") + name + " rule")
 		{
-			Rule = rule;
 		}
 
 		/// <summary>
