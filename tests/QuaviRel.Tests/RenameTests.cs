@@ -1,5 +1,9 @@
 using System;
+using System.Collections;
 using System.IO;
+using System.Linq;
+using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
 using System.Windows.Forms;
 using QuaviRel.RuleClasses;
 using QuaviRel.SharedClasses;
@@ -50,19 +54,66 @@ namespace QuaviRel.Tests
 			Assert.Equal("x_b.txt", files.Items[1].Text);
 		}
 
+		/// <summary>
+		/// Answers the next file dialog of the program, which Mono draws as a form of its own: opens
+		/// path, or cancels when path is null.
+		/// </summary>
+		static void AnswerFileDialog(string path)
+		{
+			Timer timer = new Timer { Interval = 100, Enabled = true };
+			timer.Tick += (s, e) =>
+			{
+				timer.Dispose();
+				Form dialog = Application.OpenForms.Cast<Form>().Last();
+				if (path == null)
+				{
+					dialog.Close();
+					return;
+				}
+				dialog.Controls.OfType<ComboBox>().First(box => box.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
+				dialog.Controls.OfType<Button>().First(button => button.Text == "Open").PerformClick();
+			};
+		}
+
+		string Saved(string name, object content)
+		{
+			using (Stream stream = File.Create(Path.Combine(folder.Path, name)))
+			{
+				new BinaryFormatter().Serialize(stream, content);
+			}
+			return Path.Combine(folder.Path, name);
+		}
+
 		[Fact]
-		public void RulesSurviveAPresetRoundTrip()
+		public void RulesSurviveAPresetRoundTripAndOtherTypesAreRefused()
 		{
 			object[] preset = { new ReplaceClass { WhatToReplace = new[] { "a", "b" }, ReplaceWith = "c", HowToReplaceFields = ReplaceClass.HowToReplace.Last }, new ExtensionClass { NewExtension = ".bak" } };
-			MemoryStream stream = new MemoryStream();
-			new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Serialize(stream, preset);
-			stream.Position = 0;
-			foreach (object rule in (object[])new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Deserialize(stream))
+			AnswerFileDialog(Saved("rules.jgpreset", preset));
+			foreach (object rule in SerializerDeserializer.DeSerializeRuleViewItems())
 			{
 				RuleListViewManager.AddRuleToListView(rule, rules);
 			}
 			Assert.Equal("\"a|b\" with \"c\", Last", rules.Items[0].SubItems[1].Text);
 			Assert.Equal("\".bak\"", rules.Items[1].SubItems[1].Text);
+
+			AnswerFileDialog(Saved("other.jgpreset", new object[] { new ArrayList() }));
+			Assert.Throws<SerializationException>(() => SerializerDeserializer.DeSerializeRuleViewItems());
 		}
+
+		[Fact]
+		public void ASessionLoadThatIsCancelledOrRefusedKeepsTheLists()
+		{
+			RenamerUtilities.LoadSpecifiedFilesIntoListView(new object[] { folder.File("a.txt", new byte[1]) }, files);
+			RuleListViewManager.AddRuleToListView(new ExtensionClass(), rules);
+
+			AnswerFileDialog(null);
+			SerializerDeserializer.DeSerializeSelectedSession(files, rules);
+			AnswerFileDialog(Saved("other.jgsession", new object[] { new object[0], new object[] { new ArrayList() } }));
+			Assert.Throws<SerializationException>(() => SerializerDeserializer.DeSerializeSelectedSession(files, rules));
+
+			Assert.Single(files.Items);
+			Assert.Single(rules.Items);
+		}
+
 	}
 }

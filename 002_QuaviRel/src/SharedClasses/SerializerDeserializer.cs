@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using System.IO;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 
 
@@ -31,10 +32,12 @@ namespace QuaviRel.SharedClasses
 
 			if (OFDialog.ShowDialog() == DialogResult.OK) {
 				Object[] DeserializedItems;
-				Stream deserializedStream = File.Open(OFDialog.FileName, FileMode.Open);
-				BinaryFormatter binFormatter = new BinaryFormatter();
-				DeserializedItems = (object[])(binFormatter.Deserialize(deserializedStream));
-				deserializedStream.Close();
+				using (Stream deserializedStream = File.Open(OFDialog.FileName, FileMode.Open))
+				{
+					BinaryFormatter binFormatter = new BinaryFormatter();
+					binFormatter.Binder = new RuleClassesBinder();
+					DeserializedItems = (object[])(binFormatter.Deserialize(deserializedStream));
+				}
 				return DeserializedItems;
 			}
 			
@@ -63,10 +66,12 @@ namespace QuaviRel.SharedClasses
 			
 			if (OFDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK) {
 				Object[] DeserializedItems;
-				Stream deserializedStream = File.Open(OFDialog.FileName, FileMode.Open);
-				BinaryFormatter binFormatter = new BinaryFormatter();
-				DeserializedItems = (object[])(binFormatter.Deserialize(deserializedStream));
-				deserializedStream.Close();
+				using (Stream deserializedStream = File.Open(OFDialog.FileName, FileMode.Open))
+				{
+					BinaryFormatter binFormatter = new BinaryFormatter();
+					binFormatter.Binder = new RuleClassesBinder();
+					DeserializedItems = (object[])(binFormatter.Deserialize(deserializedStream));
+				}
 				return DeserializedItems;
 			}
 			
@@ -116,24 +121,42 @@ namespace QuaviRel.SharedClasses
 			OpenFileDialog OFDialog = new OpenFileDialog();
 			OFDialog.Title = "Load session...";
 			OFDialog.Filter = "Session File|*.jgsession";
-			
-			filelistview.Items.Clear();
-			rulelistview.Items.Clear();
-			RenamerUtilities.ClearList();
 
 			if (OFDialog.ShowDialog() == DialogResult.OK) {
 				Object[] DeserializedItems;
-				Stream deserializedStream = File.Open(OFDialog.FileName, FileMode.Open);
-				BinaryFormatter binFormatter = new BinaryFormatter();
-				DeserializedItems = (object[])(binFormatter.Deserialize(deserializedStream));
-				deserializedStream.Close();
+				using (Stream deserializedStream = File.Open(OFDialog.FileName, FileMode.Open))
+				{
+					BinaryFormatter binFormatter = new BinaryFormatter();
+					binFormatter.Binder = new RuleClassesBinder();
+					DeserializedItems = (object[])(binFormatter.Deserialize(deserializedStream));
+				}
 				
+				filelistview.Items.Clear();
+				rulelistview.Items.Clear();
+				RenamerUtilities.ClearList();
 				RenamerUtilities.LoadSpecifiedFilesIntoListView((Object[])DeserializedItems[0], filelistview);
 				foreach (Object tmprule in (Object[])DeserializedItems[1])
 				{
 					RuleListViewManager.AddRuleToListView(tmprule, rulelistview);
 				}
 			}
+		}
+	}
+
+	/// <summary>
+	/// Lets the binary formatter build only the rule classes and their enums; arrays, strings and
+	/// numbers need no binding. Any other type in a preset, list or session file is refused.
+	/// </summary>
+	public class RuleClassesBinder : SerializationBinder
+	{
+		public override Type BindToType(string assemblyName, string typeName)
+		{
+			Type type = typeof(RuleClasses.InsertClass).Assembly.GetType(typeName);
+			if (type == null || type.Namespace != typeof(RuleClasses.InsertClass).Namespace)
+			{
+				throw new SerializationException("The file holds a type that is not a rule: " + typeName);
+			}
+			return type;
 		}
 	}
 }
