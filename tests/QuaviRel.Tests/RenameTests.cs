@@ -115,5 +115,17 @@ namespace QuaviRel.Tests
 			Assert.Single(rules.Items);
 		}
 
+		[Fact]
+		public void ARemovedFileCanBeAddedAgain()
+		{
+			object[] file = { folder.File("a.txt", new byte[1]) };
+			RenamerUtilities.LoadSpecifiedFilesIntoListView(file, files);
+			IntPtr handle = files.Handle; // Mono keeps a selection only once the handle exists
+			files.Items[0].Selected = true;
+			RenamerUtilities.RemoveListViewItems(files.SelectedItems, files);
+			Assert.Empty(files.Items);
+			RenamerUtilities.LoadSpecifiedFilesIntoListView(file, files);
+			Assert.Single(files.Items);
+		}
 	}
 }

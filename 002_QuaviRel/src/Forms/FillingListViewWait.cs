@@ -33,7 +33,7 @@ namespace QuaviRel.Forms
 				label.Text = "Adding files... " + progress.Value + " of " + FilesCount;
 			};
 			Disposed += (s, e) => timer.Dispose();
-			// RenamerUtilities.UpdateForm touches the form after ShowDialog returns, so the user may not close it.
+			// The loader ends the wait by aborting this thread, so the user may not close it.
 			FormClosing += (s, e) => e.Cancel = e.CloseReason == CloseReason.UserClosing;
 		}
 

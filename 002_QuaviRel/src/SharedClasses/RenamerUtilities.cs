@@ -165,10 +165,10 @@ namespace QuaviRel.SharedClasses
             {
                 FillingListViewWait waitForm = new FillingListViewWait();
                 waitForm.FilesCount = (int)Max;
-                waitForm.ShowDialog();
                 waitForm.TopLevel = true;
                 waitForm.TopMost = true;
                 waitForm.Activate();
+                waitForm.ShowDialog();
             }
         }
 
@@ -203,7 +203,13 @@ namespace QuaviRel.SharedClasses
                     FileInfo finfo = new FileInfo(file);
                     if (!listview.SmallImageList.Images.ContainsKey(Path.GetFileName(file)))
                     {
-                        listview.SmallImageList.Images.Add(Path.GetFileName(file), Icon.ExtractAssociatedIcon(file));
+                        try
+                        {
+                            listview.SmallImageList.Images.Add(Path.GetFileName(file), Icon.ExtractAssociatedIcon(file));
+                        }
+                        catch
+                        {
+                        }
                     }
                     ListViewItemFile itemfile = new ListViewItemFile(Path.GetFileName(file), CalculateDimensions(finfo.Length), Path.GetDirectoryName(file), listview.SmallImageList.Images.IndexOfKey(Path.GetFileName(file)));
                     itemfile.Tag = file;
@@ -414,6 +420,7 @@ namespace QuaviRel.SharedClasses
             foreach (ListViewItem Item in Items)
             {
                 listView.Items.Remove(Item);
+                FileInList.Remove(Item.Tag as string);
             }
             listView.EndUpdate();
         }
@@ -460,6 +467,7 @@ namespace QuaviRel.SharedClasses
                     // Turning fading off and deactivating hides the previous balloon at once
                     // before a new one is shown.
                     tip.UseFading = true;//this three lines is needed to fade out the other tooltip in 0 miliseconds
+                    tip.Dispose();
                 }
                 tip = new ToolTip();
                 tip.IsBalloon = true;
@@ -478,6 +486,7 @@ namespace QuaviRel.SharedClasses
                     tip.UseFading = false;
                     tip.Active = false;
                     tip.UseFading = true;//this three lines is needed to fade out the other tooltip in 0 miliseconds
+                    tip.Dispose();
                 }
                 tip = new ToolTip();
                 tip.IsBalloon = true;
@@ -646,11 +655,13 @@ namespace QuaviRel.SharedClasses
                 // collection; each opens the file separately.
                 Image img = Image.FromFile(FilePath);
                 filename = filename.Replace("<*>", img.Height.ToString());
+                img.Dispose();
             }
             if (CheckIfTagIsPresent("[[EXIF_Width]]"))
             {
                 Image img = Image.FromFile(FilePath);
                 filename = filename.Replace("<*>", img.Width.ToString());
+                img.Dispose();
             }
             if (CheckIfTagIsPresent("[[EXIF_ImageDescription]]"))
             {
@@ -1011,13 +1022,9 @@ namespace QuaviRel.SharedClasses
                 }
                 if (preadd.IncludeSubfolder)
                 {
-                    // AllDirectories throws if any subfolder cannot be read, which stops the whole
-                    // load.
-                    string[] allfiles = Directory.GetFiles(preadd.FolderPath, "*.*", SearchOption.AllDirectories);
-                    foreach (string file in allfiles)
-                    {
-                        list.Add(file);
-                    }
+                    // Walks the folders one by one, so a subfolder that cannot be read is skipped
+                    // and the rest still load.
+                    RecursiveFileAdd(preadd.FolderPath);
                 }
                 else
                 {
@@ -1042,7 +1049,13 @@ namespace QuaviRel.SharedClasses
                         FileInfo finfo = new FileInfo(file);
                         if (!listView.SmallImageList.Images.ContainsKey(Path.GetFileName(file)))
                         {
-                            listView.SmallImageList.Images.Add(Path.GetFileName(file), Icon.ExtractAssociatedIcon(file));
+                            try
+                            {
+                                listView.SmallImageList.Images.Add(Path.GetFileName(file), Icon.ExtractAssociatedIcon(file));
+                            }
+                            catch
+                            {
+                            }
                         }
                         ListViewItemFile itemfile = new ListViewItemFile(Path.GetFileName(file), CalculateDimensions(finfo.Length), Path.GetDirectoryName(file), listView.SmallImageList.Images.IndexOfKey(Path.GetFileName(file)));
                         itemfile.Tag = file;
@@ -1063,8 +1076,15 @@ namespace QuaviRel.SharedClasses
         }
         static void RecursiveFileAdd(string dir)
         {
-            files = Directory.GetFiles(dir);
-            directories = Directory.GetDirectories(dir);
+            try
+            {
+                files = Directory.GetFiles(dir);
+                directories = Directory.GetDirectories(dir);
+            }
+            catch (UnauthorizedAccessException)
+            {
+                return;
+            }
             foreach (string file in files)
             {
                 list.Add(file);
@@ -1105,7 +1125,7 @@ namespace QuaviRel.SharedClasses
 
         internal static string GetAssemblyVersion()
         {
-            return Assembly.LoadFile(Application.StartupPath+ Path.DirectorySeparatorChar + "QuaviRel.exe").GetName().Version.ToString().TrimEnd(new char[]{'0','.'});
+            return System.Text.RegularExpressions.Regex.Replace(Assembly.LoadFile(Application.StartupPath+ Path.DirectorySeparatorChar + "QuaviRel.exe").GetName().Version.ToString(), @"(\.0)+$", "");
         }
 
         /// <summary>
