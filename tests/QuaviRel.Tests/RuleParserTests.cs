@@ -1,3 +1,4 @@
+using System.Threading.Tasks;
 using QuaviRel.RuleClasses;
 using QuaviRel.SharedClasses;
 using Xunit;
@@ -26,6 +27,15 @@ namespace QuaviRel.Tests
 		{
 			ReplaceClass replace = new ReplaceClass { WhatToReplace = new[] { caseSensitive ? "b" : "B" }, ReplaceWith = "X", HowToReplaceFields = how, CaseSensitive = caseSensitive };
 			Assert.Equal(expected, RuleParser.ParseReplaceRule(replace, "/d/AbcABCabc.txt", "/d/AbcABCabc.txt"));
+		}
+
+		[Fact]
+		public void ReplaceAllWithoutCaseEndsWhenTheItemIsInTheMarker()
+		{
+			ReplaceClass replace = new ReplaceClass { WhatToReplace = new[] { "*" }, ReplaceWith = "-" };
+			Task<string> parse = Task.Run(() => RuleParser.ParseReplaceRule(replace, "/d/a*b*.txt", "/d/a*b*.txt"));
+			Assert.True(parse.Wait(5000));
+			Assert.Equal("/d/a-b-.txt", parse.Result);
 		}
 
 		[Theory]

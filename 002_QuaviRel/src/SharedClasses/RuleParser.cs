@@ -173,12 +173,16 @@ namespace QuaviRel.SharedClasses
 						if (replaceClass.HowToReplaceFields == RuleClasses.ReplaceClass.HowToReplace.All)
 						{
 							// Indexes are searched again after each swap because the marker and
-							// the item can differ in length, which moves every later match.
+							// the item can differ in length, which moves every later match. The
+							// search starts after the inserted marker, so an item found in "<*>"
+							// is not swapped again.
+							int start = 0;
 							while (parametersIndexes.Length != 0)
 							{
-								fileName = fileName.Remove(parametersIndexes[0], item.Length);
-								fileName = fileName.Insert(parametersIndexes[0], "<*>");
-								parametersIndexes = RuleParser.GetParametersIndexes(fileName.ToLower(), item.ToLower());
+								fileName = fileName.Remove(start + parametersIndexes[0], item.Length);
+								fileName = fileName.Insert(start + parametersIndexes[0], "<*>");
+								start += parametersIndexes[0] + 3;
+								parametersIndexes = RuleParser.GetParametersIndexes(fileName.Substring(start).ToLower(), item.ToLower());
 							}
 						}
 						else if (replaceClass.HowToReplaceFields == RuleClasses.ReplaceClass.HowToReplace.First)
