@@ -7,7 +7,7 @@ namespace QuaviRel.Forms
 {
 	/// <summary>
 	/// The wait window shown on its own thread while many files are added; it shows the progress
-	/// of RenamerUtilities.filee and goes away when that thread is aborted.
+	/// of RenamerUtilities.processedFiles and goes away when that thread is aborted.
 	/// </summary>
 	public class FillingListViewWait : CustumForm.CustumForm
 	{
@@ -29,7 +29,7 @@ namespace QuaviRel.Forms
 			timer.Tick += (s, e) =>
 			{
 				progress.Maximum = Math.Max(FilesCount, 1);
-				progress.Value = Math.Min(RenamerUtilities.filee, progress.Maximum);
+				progress.Value = Math.Min(RenamerUtilities.processedFiles, progress.Maximum);
 				label.Text = "Adding files... " + progress.Value + " of " + FilesCount;
 			};
 			Disposed += (s, e) => timer.Dispose();

@@ -90,7 +90,7 @@ namespace QuaviRel.Forms
 			// Typing is checked as it happens; this catches pasted text.
 			foreach (KeyValuePair<TextBox, bool> textBox in textBoxes)
 			{
-				if (textBox.Value ? RenamerUtilities.HasIllegalIllegalChars(textBox.Key.Text) : RenamerUtilities.HasIllegalIllegalCharsIncludingSplitter(textBox.Key.Text))
+				if (textBox.Value ? RenamerUtilities.HasIllegalChars(textBox.Key.Text) : RenamerUtilities.HasIllegalCharsIncludingSplitter(textBox.Key.Text))
 				{
 					RenamerUtilities.BoxError("The text \"" + textBox.Key.Text + "\" has chars that cannot be used in filenames.");
 					textBox.Key.Focus();

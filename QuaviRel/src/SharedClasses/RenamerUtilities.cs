@@ -26,7 +26,7 @@ namespace QuaviRel.SharedClasses
             New,
             Edit
         }
-        public static int filee = 0;
+        public static int processedFiles = 0;
 
         public static string[] FILEvalues = new string[]{
             "Date_Time",
@@ -118,9 +118,9 @@ namespace QuaviRel.SharedClasses
                     ListViewItemFile itemfile;
                     foreach (string file in openFile.FileNames)
                     {
-                        // filee counts processed files, including skipped duplicates, and is reset
-                        // to zero after each load.
-                        filee++;
+                        // processedFiles counts the files handled, including skipped duplicates, and is
+                        // reset to zero after each load.
+                        processedFiles++;
                         //
                         //Skips files that are already in the list.
                         //
@@ -149,7 +149,7 @@ namespace QuaviRel.SharedClasses
                         }
                     }
                     NT.Abort();     //Killing the thread
-                    filee = 0;
+                    processedFiles = 0;
                     listview.EndUpdate();
 
                     ResizeColumnsListView(listview);
@@ -194,7 +194,7 @@ namespace QuaviRel.SharedClasses
             listview.BeginUpdate();
             foreach (string file in files)
             {
-                filee++;
+                processedFiles++;
                 // Paths that no longer exist are collected for one error message; existing
                 // duplicates are skipped silently.
                 if (File.Exists(file) && !DoubleItem(file))
@@ -228,7 +228,7 @@ namespace QuaviRel.SharedClasses
                 BoxError("The following file(s) no longer exsist(s):" + BigString + "They can't be loaded in the list.");
             }
             listview.EndUpdate();
-            filee = 0;
+            processedFiles = 0;
             NT.Abort();
 
             ResizeColumnsListView(listview);
@@ -431,7 +431,7 @@ namespace QuaviRel.SharedClasses
             Status.Text = Text;
             Status.ForeColor = Color;
         }
-        public static bool HasIllegalIllegalChars(string Text)
+        public static bool HasIllegalChars(string Text)
         {
             foreach(char c in ForbiddenCharsWithoutSplitter)
             {
@@ -442,7 +442,7 @@ namespace QuaviRel.SharedClasses
             }
             return false;
         }
-        public static bool HasIllegalIllegalCharsIncludingSplitter(string Text)
+        public static bool HasIllegalCharsIncludingSplitter(string Text)
         {
             foreach (char c in ForbiddenCharsWithSplitter)
             {
@@ -1039,7 +1039,7 @@ namespace QuaviRel.SharedClasses
                 string textfile = "";
                 foreach (string file in list)
                 {
-                    filee++;
+                    processedFiles++;
                     //
                     //Skips files that are already in the list.
                     //
@@ -1065,7 +1065,7 @@ namespace QuaviRel.SharedClasses
 
                 }
                 NT.Abort();     //Killing the thread
-                filee = 0;
+                processedFiles = 0;
                 listView.EndUpdate();
                 list.Clear();
 
