@@ -13,7 +13,7 @@ namespace QuaviRel.SharedClasses
 				string directory = RenamerUtilities.GetDirectoryName(FilePath);
 				string fileName = RenamerUtilities.GetFileName(FilePath);
 				string extension = RenamerUtilities.GetExtension(fileName);
-				string @string = RenamerUtilities.ParseMetaTag(insertClass.Parameter, OldFile);
+				string text = RenamerUtilities.ParseMetaTag(insertClass.Parameter, OldFile);
 				// With IgnoreExtension the rule works on the name without its extension and adds
 				// the extension back before returning. Otherwise the extension is treated as part
 				// of the text.
@@ -23,11 +23,11 @@ namespace QuaviRel.SharedClasses
 				}
 				if (insertClass.WhereToInsertText == RuleClasses.InsertClass.WhereToInsert.Start)
 				{
-					fileName = fileName.Insert(0, @string);
+					fileName = fileName.Insert(0, text);
 				}
 				else if (insertClass.WhereToInsertText == RuleClasses.InsertClass.WhereToInsert.End)
 				{
-					fileName = fileName.Insert(fileName.Length, @string);
+					fileName = fileName.Insert(fileName.Length, text);
 				}
 				else if (insertClass.WhereToInsertText == RuleClasses.InsertClass.WhereToInsert.RandomPosition)
 				{
@@ -36,7 +36,7 @@ namespace QuaviRel.SharedClasses
 					Random random = new Random((int)(DateTime.Now.Ticks + fileName.Length) + 3123);
 					// The upper bound of Next is exclusive, so the text never goes at the very
 					// end. An empty name can only get index 0.
-					fileName = fileName.Insert(random.Next(0, fileName.Length), @string);
+					fileName = fileName.Insert(random.Next(0, fileName.Length), text);
 				}
 				else if (insertClass.WhereToInsertText == RuleClasses.InsertClass.WhereToInsert.SpecificPosition)
 				{
@@ -44,11 +44,11 @@ namespace QuaviRel.SharedClasses
 					// clamped.
 					if (insertClass.Position > fileName.Length)
 					{
-						fileName = fileName.Insert(fileName.Length, @string);
+						fileName = fileName.Insert(fileName.Length, text);
 					}
 					else
 					{
-						fileName = fileName.Insert(insertClass.Position, @string);
+						fileName = fileName.Insert(insertClass.Position, text);
 					}
 				}
 				else if (insertClass.WhereToInsertText == RuleClasses.InsertClass.WhereToInsert.BeforeText)
@@ -61,7 +61,7 @@ namespace QuaviRel.SharedClasses
 						{
 							if (j == 0)
 							{
-								fileName = fileName.Insert(parametersIndexes[j], @string);
+								fileName = fileName.Insert(parametersIndexes[j], text);
 							}
 							else
 							{
@@ -69,7 +69,7 @@ namespace QuaviRel.SharedClasses
 								// inserted length, so the j-th index is offset by j times that
 								// length. Example: "a-b-c" with "-" and "X" gives indexes [1, 3];
 								// the inserts land at 1 and 3+1, giving "aX-bX-c".
-								fileName = fileName.Insert(parametersIndexes[j] + @string.Length * j, @string);
+								fileName = fileName.Insert(parametersIndexes[j] + text.Length * j, text);
 							}
 						}
 					}
@@ -84,13 +84,13 @@ namespace QuaviRel.SharedClasses
 						{
 							if (j == 0)
 							{
-								fileName = fileName.Insert(parametersIndexes[j] + parameter.Length, @string);
+								fileName = fileName.Insert(parametersIndexes[j] + parameter.Length, text);
 							}
 							else
 							{
 								// Same shift as the BeforeText case, plus the match length so the
 								// text lands after each match.
-								fileName = fileName.Insert(parametersIndexes[j] + parameter.Length + @string.Length * j, @string);
+								fileName = fileName.Insert(parametersIndexes[j] + parameter.Length + text.Length * j, text);
 							}
 						}
 					}
@@ -152,13 +152,13 @@ namespace QuaviRel.SharedClasses
 									parametersIndexes = RuleParser.GetParametersIndexes(fileName, item);
 									if (parametersIndexes.Length > 0)
 									{
-										int num = random.Next(0, parametersIndexes.Length);
+										int randomIndex = random.Next(0, parametersIndexes.Length);
 										// Index lists are taken from the current name, so they are
 										// rebuilt on each pass; earlier swaps change the length.
 										// The marker is inserted first, and the original match
 										// then sits 3 characters further on, the marker's length.
-										fileName = fileName.Insert(parametersIndexes[num], "<*>");
-										fileName = fileName.Remove(parametersIndexes[num] + 3, item.Length);
+										fileName = fileName.Insert(parametersIndexes[randomIndex], "<*>");
+										fileName = fileName.Remove(parametersIndexes[randomIndex] + 3, item.Length);
 									}
 								}
 							}
@@ -206,12 +206,12 @@ namespace QuaviRel.SharedClasses
 							Random random = new Random((int)(DateTime.Now.Ticks + fileName.Length) + 20783);
 							for (int k = 0; k < replaceClass.TotalCountForRandom; k++)
 							{
-								int[] parametersIndexes2 = RuleParser.GetParametersIndexes(fileName.ToLower(), item.ToLower());
-								if (parametersIndexes2.Length > 0)
+								parametersIndexes = RuleParser.GetParametersIndexes(fileName.ToLower(), item.ToLower());
+								if (parametersIndexes.Length > 0)
 								{
-									int num2 = random.Next(0, parametersIndexes2.Length);
-									fileName = fileName.Insert(parametersIndexes2[num2], "<*>");
-									fileName = fileName.Remove(parametersIndexes2[num2] + 3, item.Length);
+									int randomIndex = random.Next(0, parametersIndexes.Length);
+									fileName = fileName.Insert(parametersIndexes[randomIndex], "<*>");
+									fileName = fileName.Remove(parametersIndexes[randomIndex] + 3, item.Length);
 								}
 							}
 						}
@@ -414,19 +414,19 @@ namespace QuaviRel.SharedClasses
 				{
 					return new int[0];
 				}
-				int num = 0;
+				int count = 0;
 				for (int i = 0; i < name.Length; i++)
 				{
 					if (name.IndexOf(parameter, i) >= 0)
 					{
-						num++;
+						count++;
 						// Jumps past the match so the next search starts after it, which keeps
 						// matches from overlapping. The loop's i++ supplies the final step.
 						i = name.IndexOf(parameter, i) + parameter.Length - 1;
 					}
 				}
-				int[] array = new int[num];
-				num = 0;
+				int[] indexes = new int[count];
+				count = 0;
 				// The second pass repeats the counting pass exactly, so the array sized there fits
 				// every index written here.
 				for (int i = 0; i < name.Length; i++)
@@ -435,11 +435,11 @@ namespace QuaviRel.SharedClasses
 					{
 						break;
 					}
-					array[num] = name.IndexOf(parameter, i);
+					indexes[count] = name.IndexOf(parameter, i);
 					i = name.IndexOf(parameter, i) + parameter.Length - 1;
-					num++;
+					count++;
 				}
-				return array;
+				return indexes;
 			}
 		}
 }
