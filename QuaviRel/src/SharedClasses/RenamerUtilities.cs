@@ -114,7 +114,6 @@ namespace QuaviRel.SharedClasses
                     //
                     //Fills the parameters and the ImageList and then adds a new item with all the parameters's values into the listview
                     //
-                    string textfile = "";
                     ListViewItemFile itemfile;
                     foreach (string file in openFile.FileNames)
                     {
@@ -144,7 +143,6 @@ namespace QuaviRel.SharedClasses
                             }
                             itemfile = new ListViewItemFile(Path.GetFileName(file), CalculateDimensions(finfo.Length), Path.GetDirectoryName(file), listview.SmallImageList.Images.IndexOfKey(Path.GetFileName(file)));
                             itemfile.Tag = file;
-                            textfile += file + "\r\n";
                             listview.Items.Add(itemfile);
                         }
                     }
@@ -533,7 +531,7 @@ namespace QuaviRel.SharedClasses
             return textEmbedded.TrimEnd('|').Split(new string[] { "|" }, StringSplitOptions.RemoveEmptyEntries);
         }
 
-        #region RemaneParameter
+        #region RenameParameter
         /// <summary>
         /// Prepares a filename for renaming, taking the metatag format from the format of the tags.
         /// </summary>
@@ -823,8 +821,8 @@ namespace QuaviRel.SharedClasses
             ***/
             if (CheckIfTagIsPresent("[[FILE_SizeKB]]"))
             {
-                FileInfo n2 = new FileInfo(FilePath);
-                double finalsize = System.Math.Round((double)n2.Length / 1024, 2);
+                FileInfo n = new FileInfo(FilePath);
+                double finalsize = System.Math.Round((double)n.Length / 1024, 2);
                 filename = filename.Replace("<*>", finalsize.ToString());
             }
             /***
@@ -1006,7 +1004,7 @@ namespace QuaviRel.SharedClasses
 
         #region File System
         /// <summary>
-        /// Loads all files inside a folder selected by the user with a FolderBroswerDialog.
+        /// Loads all files inside a folder selected by the user with a FolderBrowserDialog.
         /// </summary>
         /// <param name="listView">ListView in use.</param>
         public static void LoadFolderFilesIntoListView(ListView listView)
@@ -1036,7 +1034,6 @@ namespace QuaviRel.SharedClasses
                 Thread NT = new Thread(new ParameterizedThreadStart(UpdateForm));
                 NT.Start(list.Count);
                 listView.BeginUpdate();
-                string textfile = "";
                 foreach (string file in list)
                 {
                     processedFiles++;
@@ -1059,7 +1056,6 @@ namespace QuaviRel.SharedClasses
                         }
                         ListViewItemFile itemfile = new ListViewItemFile(Path.GetFileName(file), CalculateDimensions(finfo.Length), Path.GetDirectoryName(file), listView.SmallImageList.Images.IndexOfKey(Path.GetFileName(file)));
                         itemfile.Tag = file;
-                        textfile += file + "\r\n";
                         listView.Items.Add(itemfile);
                     }
 
