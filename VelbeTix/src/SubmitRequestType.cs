@@ -1,7 +1,7 @@
 namespace VelbeTix
 {
     /// <summary>
-    /// Tipologia diquesta di supporto
+    /// Tipologia di richiesta di supporto
     /// </summary>
     public enum SubmitRequestType
     {
