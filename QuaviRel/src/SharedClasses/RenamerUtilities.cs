@@ -19,7 +19,7 @@ namespace QuaviRel.SharedClasses
     {
         static ToolStripStatusLabel label;
         public static string filename;
-        static ExifTagCollection tag;
+        static ExifTagCollection exifTags;
         static List<string> FileInList = new List<string>();
         public enum DialogShowType
         {
@@ -105,10 +105,10 @@ namespace QuaviRel.SharedClasses
                     //Shows the form FillingListViewWait to let the user know that a little wait is required
                     //and creates a new thread
                     //
-                    Thread NT = new Thread(new ParameterizedThreadStart(UpdateForm));
+                    Thread waitThread = new Thread(new ParameterizedThreadStart(UpdateForm));
                     // The wait dialog runs on its own thread so it can stay responsive while this
                     // thread fills the list.
-                    NT.Start(openFile.FileNames.Length);
+                    waitThread.Start(openFile.FileNames.Length);
                     listview.BeginUpdate();
 
                     //
@@ -146,7 +146,7 @@ namespace QuaviRel.SharedClasses
                             listview.Items.Add(itemfile);
                         }
                     }
-                    NT.Abort();     //Killing the thread
+                    waitThread.Abort();     //Killing the thread
                     processedFiles = 0;
                     listview.EndUpdate();
 
@@ -185,10 +185,10 @@ namespace QuaviRel.SharedClasses
         /// <param name="listview"></param>
         public static void LoadSpecifiedFilesIntoListView(object[] files, ListView listview)
         {
-            string BigString = "\n\n";
+            string missingFiles = "\n\n";
 
-            Thread NT = new Thread(new ParameterizedThreadStart(UpdateForm));
-            NT.Start(files.Length);
+            Thread waitThread = new Thread(new ParameterizedThreadStart(UpdateForm));
+            waitThread.Start(files.Length);
             listview.BeginUpdate();
             foreach (string file in files)
             {
@@ -216,18 +216,18 @@ namespace QuaviRel.SharedClasses
                 }
                 else if (!File.Exists(file))
                 {
-                    BigString += file + "\n";
+                    missingFiles += file + "\n";
                 }
             }
-            // BigString starts as "\n\n", so being unchanged means every file existed.
-            if (BigString != "\n\n")
+            // missingFiles starts as "\n\n", so being unchanged means every file existed.
+            if (missingFiles != "\n\n")
             {
-                BigString += "\n";
-                BoxError("The following file(s) no longer exsist(s):" + BigString + "They can't be loaded in the list.");
+                missingFiles += "\n";
+                BoxError("The following file(s) no longer exsist(s):" + missingFiles + "They can't be loaded in the list.");
             }
             listview.EndUpdate();
             processedFiles = 0;
-            NT.Abort();
+            waitThread.Abort();
 
             ResizeColumnsListView(listview);
 
@@ -637,7 +637,7 @@ namespace QuaviRel.SharedClasses
             {
                 // Files with no readable EXIF data fail here, and every EXIF tag is removed from
                 // the pattern before returning, so no "<*>" marker is left behind for them.
-                tag = new ExifTagCollection(FilePath);
+                exifTags = new ExifTagCollection(FilePath);
             }
             catch
             {
@@ -738,7 +738,7 @@ namespace QuaviRel.SharedClasses
         }
         static string TrimValue(int ID)
         {
-            return tag[ID].Value.TrimEnd(' ');
+            return exifTags[ID].Value.TrimEnd(' ');
         }
         /// <summary>
         /// Replace MP3 Tag
@@ -1031,8 +1031,8 @@ namespace QuaviRel.SharedClasses
                         list.Add(file);
                     }
                 }
-                Thread NT = new Thread(new ParameterizedThreadStart(UpdateForm));
-                NT.Start(list.Count);
+                Thread waitThread = new Thread(new ParameterizedThreadStart(UpdateForm));
+                waitThread.Start(list.Count);
                 listView.BeginUpdate();
                 foreach (string file in list)
                 {
@@ -1060,7 +1060,7 @@ namespace QuaviRel.SharedClasses
                     }
 
                 }
-                NT.Abort();     //Killing the thread
+                waitThread.Abort();     //Killing the thread
                 processedFiles = 0;
                 listView.EndUpdate();
                 list.Clear();
